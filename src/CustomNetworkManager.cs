@@ -19,6 +19,7 @@ public class CustomNetworkManager : NetworkManager
             GamePlayerInstance.NetworkPlayerIDNumber = GamePlayers.Count + 1;
             GamePlayerInstance.NetworkPlayerSteamID = (ulong)SteamMatchmaking.GetLobbyMemberByIndex((CSteamID)SteamLobby.Instance.CurrentLobbyID, GamePlayers.Count);
             NetworkServer.AddPlayerForConnection(conn, GamePlayerInstance.gameObject);
+            GamePlayers.Add(GamePlayerInstance);
         }
     }
     public void StartGame(string sceneName)

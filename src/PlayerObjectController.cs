@@ -1,0 +1,7 @@
+using Mirror;
+public class PlayerObjectController : NetworkBehaviour
+{
+    [SyncVar] public int NetworkConnectionID;
+    [SyncVar] public int NetworkPlayerIDNumber;
+    [SyncVar] public ulong NetworkPlayerSteamID;
+}
