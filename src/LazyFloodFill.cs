@@ -33,20 +33,26 @@ public class LazyFloodFill : NetworkBehaviour
         worldName = PlayerPrefs.GetString("MapName","newWorld");
         seed = int.Parse(PlayerPrefs.GetString("MapSeed", "0000"));
  
+    }
+    void Start()
+    {
         if (isLocalPlayer)
         {
             CmdEnviarDatosDelMapa(n, worldName, seed);
         }
 
-    }
-    void Start()
-    {
-
         string filePath = CrearCarpeta();
-        WriteToFile(filePath, GenerateMap());
+        if (!WriteToFile(filePath, GenerateMap()))
+        {
+            return;
+        }
 
         Debug.Log("Archivo creado en: " + filePath);
         string mapString = ReadFromFile(filePath);
+        if (mapString == "")
+        {
+            return;
+        }
         LoadBorders(mapString);
     }
 
@@ -81,7 +87,7 @@ public class LazyFloodFill : NetworkBehaviour
         worldName = name;
        seed = seeds;
     }
-    void WriteToFile(string filePath, string data)
+    bool WriteToFile(string filePath, string data)
     {
         try
         {
@@ -90,10 +96,12 @@ public class LazyFloodFill : NetworkBehaviour
             {
                 writer.Write(data);
             }
+            return true;
         }
         catch (Exception e)
         {
             Debug.LogError("Error al escribir en el archivo: " + e.Message);
+            return false;
         }
     }
     string ReadFromFile(string filePath)
@@ -344,7 +352,7 @@ public class LazyFloodFill : NetworkBehaviour
     }
     int FloodFill(int actual, int izq, int der, int arr, int abj)
     {
-        bool saltar = UnityEngine.Random.Range(0,indiceDeProb) > indiceDeProb/2;
+        bool saltar = UnityEngine.Random.Range(0,indiceDeProb) >= indiceDeProb/2;
         if (actual == 0)
         {
             if (izq != 0 & saltar)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Tilemaps;
@@ -74,6 +75,17 @@ public class WorldTests
         string first = File.ReadAllText(WorldFile("w"));
         Scene.Wake(Scene.Generator(out _).gameObject);
         Assert.Equal(first, File.ReadAllText(WorldFile("w")));
+    }
+
+    [Fact]
+    public void AtTheDefaultIndexTheBiomesStillSpread()
+    {
+        Scene.Settings("30", "spread", "7");
+        LazyFloodFill generator = Scene.Generator(out _);
+        Scene.SetInspectorField(generator, "indiceDeProb", 1);
+        Scene.Wake(generator.gameObject);
+
+        Assert.True(File.ReadAllText(WorldFile("spread")).Split(',', '\n').Count(value => int.Parse(value) != 0) > 30);
     }
 
     [Fact]
