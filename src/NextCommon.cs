@@ -17,8 +17,7 @@ public abstract class NextCommon
         nint pData = pinnedArray.AddrOfPinnedObject();
 
         int nChannel = (channelId == 1) ? 0 : 8;
-        var res = EResult.k_EResultOK;
-            res = SteamNetworkingSockets.SendMessageToConnection(conn, pData, (uint)data.Length, nChannel,
+        var res = SteamNetworkingSockets.SendMessageToConnection(conn, pData, (uint)data.Length, nChannel,
             out var _);
 
         if (res != EResult.k_EResultOK)
