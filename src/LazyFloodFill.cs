@@ -177,8 +177,7 @@ public class LazyFloodFill : NetworkBehaviour
             }
         }
        
-        string mapString = ArrayToString(map);
-        return mapString;
+        return ArrayToString(map);
     }
     void LoadBorders(string mapString)
     {
